@@ -92,8 +92,7 @@ public class JobTests
         Play.Run(Play.Push(new Vector2(1, 0)), 5);
         Assert.Equal(0, shrine.transform.position.x);
 
-        Play.Until("Horizontal2=-1", () => p2.AButton.activeSelf);
-        Play.Run("Action2");
+        Play.TakeRightSlot();
         Assert.Same(p2, shrine.playerRight);
         Play.Run(Play.Push(new Vector2(1, 0)), 10);
         var x = shrine.transform.position.x;

@@ -80,13 +80,18 @@ static class Play
         Run("Action1");
     }
 
-    /// <summary>Player 1 takes the left slot, then player 2 walks in from the right and takes the other.</summary>
-    public static void CarryBoth()
+    /// <summary>Player 2 walks left into the carry area and takes the slot on its side.</summary>
+    public static void TakeRightSlot()
     {
-        TakeLeftSlot();
         var p2 = Player(2);
         Until("Horizontal2=-1", () => p2.AButton.activeSelf);
         Run("Action2");
+    }
+
+    public static void CarryBoth()
+    {
+        TakeLeftSlot();
+        TakeRightSlot();
     }
 
     /// <summary>The carried shrine is pushed straight at the lantern until it is lit.</summary>
