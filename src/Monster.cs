@@ -48,10 +48,11 @@ public class Monster : MonoBehaviour
 
     /// <summary>
     /// A hit on the shrine drains the fire and a hit on a player stuns them. Either way the monster
-    /// starts dying.
+    /// starts dying. A dying monster hits nothing.
     /// </summary>
     void OnCollisionEnter2D(Collision2D collision)
     {
+        if (startedToDie) return;
         MikoshiMovement mikoshi = collision.collider.GetComponent<MikoshiMovement>();
         if (mikoshi != null)
         {

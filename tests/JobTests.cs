@@ -202,7 +202,9 @@ public class JobTests
         Play.Until("", () => { if (Play.Heard("FireDamageSound")) return true; angle = Play.FireAngle; return false; }, 80);
         Assert.InRange(angle - Play.FireAngle, 10, 10.2f); // BONFIRE_LOOSE 10
         Assert.Equal("enemy_dead", monster.GetComponent<SimpleAnimation>().playing);
+        Play.Player(1).transform.position = monster.transform.position; // a player walks into the dying monster
         Play.Run("", 5);
+        Assert.False(Play.Heard("Player1StunSound"));
         Assert.InRange(monster.GetComponent<SpriteRenderer>().color.a, 0.3f, 0.6f);
         Play.Until("", () => Play.Find("Monster(Clone)") == null, 10);
     }
