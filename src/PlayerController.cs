@@ -45,7 +45,7 @@ public class PlayerController : MonoBehaviour
 
 
         Vector2 dir = new Vector2(Input.GetAxis("Horizontal" + PlayerNR), Input.GetAxis("Vertical" + PlayerNR));
-        bool pressedAction1 = Input.GetButtonDown("Action" + PlayerNR);
+        bool pressedAction = Input.GetButtonDown("Action" + PlayerNR);
 
         // No steering while the stun timer runs. The timer starts at 0, so the player can move
         // from the start.
@@ -130,7 +130,7 @@ public class PlayerController : MonoBehaviour
             var isCarryPositionFree = isToTheRight ? carryableMikoshi.playerLeft == null : carryableMikoshi.playerRight == null;
 
             AButton.SetActive(isCarryPositionFree);
-            if (isCarryPositionFree && pressedAction1)
+            if (isCarryPositionFree && pressedAction)
             {
                 carryableMikoshi.Carry(isToTheRight, this);
             }
@@ -138,7 +138,7 @@ public class PlayerController : MonoBehaviour
         else if (isCarryingWood && touchedMikoshi != null)
         {
             AButton.SetActive(true);
-            if (pressedAction1)
+            if (pressedAction)
             {
                 touchedMikoshi.GetComponentInChildren<Bonfire>().GainBonfire();
                 touchedMikoshi.PlayBurnAnimation();
@@ -148,7 +148,7 @@ public class PlayerController : MonoBehaviour
         else if (!isCarryingWood && carriableWood != null)
         {
             AButton.SetActive(true);
-            if (pressedAction1)
+            if (pressedAction)
             {
                 isCarryingWood = true;
                 // The wood is consumed on pickup, so a player holds at most one piece.
