@@ -124,15 +124,14 @@ public class PlayerController : MonoBehaviour
         // blocks grabbing.
         if (carryableMikoshi != null && !isCarryingWood)
         {
-            // A player standing left of the shrine takes the left slot, which is why isToTheRight
-            // is passed as onTheLeft.
-            var isToTheRight = carryableMikoshi.transform.position.x > transform.position.x;
-            var isCarryPositionFree = isToTheRight ? carryableMikoshi.playerLeft == null : carryableMikoshi.playerRight == null;
+            // A player standing left of the shrine takes the left slot.
+            var isOnTheLeft = carryableMikoshi.transform.position.x > transform.position.x;
+            var isCarryPositionFree = isOnTheLeft ? carryableMikoshi.playerLeft == null : carryableMikoshi.playerRight == null;
 
             AButton.SetActive(isCarryPositionFree);
             if (isCarryPositionFree && pressedAction)
             {
-                carryableMikoshi.Carry(isToTheRight, this);
+                carryableMikoshi.Carry(isOnTheLeft, this);
             }
         }
         else if (isCarryingWood && touchedMikoshi != null)
